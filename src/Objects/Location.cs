@@ -169,7 +169,7 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
 			// Loads only when nothing is cached yet.
 			if(_locations == null)
 			{
-				_locations = new Dictionary<int, Location>();
+				var locations = new Dictionary<int, Location>();
 				using(IDataReader reader = database.ExecuteReader(SQL_GET))
 				{
 					int idOrdinal = reader.GetOrdinal(ID_COLUMN_NAME);
@@ -196,7 +196,7 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
 						string stateName = reader.GetString(stateNameOrdinal);
 						string countyName = reader.GetString(countyNameOrdinal);
 						// A duplicate ID overwrites the earlier row, so the last one read wins.
-						_locations[id] = new Location
+						locations[id] = new Location
 							{
 								ID = id,
 								FIPS = reader.GetString(fipsOrdinal),
@@ -223,7 +223,7 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
 					Collection<LocationType> locationTypes = LocationType.GetByIDSet(locationTypeIDs, database);
 					Dictionary<int, LocationType> locationTypeIDToLocationType =
 						locationTypes.ToDictionary(locationType => locationType.ID, locationType => locationType);
-					foreach(KeyValuePair<int, Location> keyValuePair in _locations)
+					foreach(KeyValuePair<int, Location> keyValuePair in locations)
 					{
 						Location location = keyValuePair.Value;
 						// Throws KeyNotFoundException if a LocationTypeID has no matching
@@ -231,6 +231,8 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
 						location.LocationType = LocationType.Copy(locationTypeIDToLocationType[location.LocationTypeID]);
 					}
 				}
+				// Set only once complete, so a failed load leaves it unset and the next call loads again.
+				_locations = locations;
 			}
 		}
 

@@ -91,9 +91,7 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
         {
             if (_locationTypes == null)
             {
-                // The field is assigned before the rows are read, so if reading fails, later calls
-                // see a partly filled cache and do not retry.
-                _locationTypes = new Dictionary<int, LocationType>();
+                var locationTypes = new Dictionary<int, LocationType>();
 
                 using (IDataReader dataReader = database.ExecuteReader(LocationType.SQL_GET))
                 {
@@ -106,7 +104,7 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
                         int id = dataReader.GetInt32(i_id);
                         // Indexing instead of Add means a duplicate ID keeps the last row rather
                         // than throwing.
-                        _locationTypes[id] = new LocationType()
+                        locationTypes[id] = new LocationType()
                         {
                             ID = id,
                             Name = dataReader.GetString(i_name),
@@ -114,6 +112,8 @@ namespace ZENVAFEN.VALRILOR.Model.Objects
                         };
                     }
                 }
+                // Set only once complete, so a failed load leaves it unset and the next call loads again.
+                _locationTypes = locationTypes;
             }
         }
     }
