@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 
 using Xunit;
 using ZENVAFEN.VALRILOR.Model.Exceptions;
@@ -120,6 +122,23 @@ namespace ZENVAFEN.VALRILOR.Model.Tests
         {
             Assert.Equal(new[] { false, false, true, true },
                 LocationType.Get(_database).OrderBy(type => type.ID).Select(type => type.IsBottomLevel));
+        }
+
+        [Fact]
+        public void LocationAndLocationTypeCachesLoadAgainAfterAFailedFirstLoad()
+        {
+            // A fresh copy of the model starts with empty caches, whatever the other tests loaded.
+            Assembly model = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(Location).Assembly.Location);
+            IEnumerable<object> Call(string type, string method, params object[] arguments) =>
+                (IEnumerable<object>) model.GetType("ZENVAFEN.VALRILOR.Model.Objects." + type).GetMethod(method).Invoke(null, arguments);
+            // No tables, so the first load fails.
+            var emptyDatabase = new ZENVAFEN.Core.Database("Data Source=:memory:");
+
+            Assert.Throws<TargetInvocationException>(() => Call("LocationType", "Get", emptyDatabase));
+            Assert.Equal(4, Call("LocationType", "Get", _database).Count());
+
+            Assert.Throws<TargetInvocationException>(() => Call("Location", "GetByIDSet", new HashSet<int> { 2, 3 }, emptyDatabase));
+            Assert.Equal(2, Call("Location", "GetByIDSet", new HashSet<int> { 2, 3 }, _database).Count());
         }
     }
 }
